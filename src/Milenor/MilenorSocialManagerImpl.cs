@@ -1,0 +1,77 @@
+using System;
+using System.Runtime.InteropServices;
+using AOT;
+
+namespace Milenor
+{
+	/// <summary>
+	/// Native code is given a single set of static handlers through setCallbacks. Per-call routing
+	/// relies on the two IntPtr values that each request sends and gets back.
+	/// </summary>
+	internal class MilenorSocialManagerImpl
+	{
+		/// <summary>
+		/// Passed by ref, so field order and types form the layout native code reads. userIds is a
+		/// single string, not an array.
+		/// </summary>
+		private struct AppRequestInternal
+		{
+			public AppRequest.UserInteractionMode userInteractionMode;
+			public string userIds;
+			public string title;
+			public string message;
+		}
+
+		/// <summary>
+		/// Both callback pointers come back in every handler. Whichever outcome fires can reach the
+		/// success and the error callback alike.
+		/// </summary>
+		private delegate void ShareSuccessHandler(string sharedPostId, SocialService service, IntPtr onSuccessPtr, IntPtr onErrorPtr);
+		private delegate void SendAppRequestSuccessHandler(SocialService service, IntPtr onSuccessPtr, IntPtr onErrorPtr);
+		private delegate void ErrorHandler(MilenorSocialManager.RequestError error, SocialService service, IntPtr onSuccessPtr, IntPtr onErrorPtr);
+
+		[DllImport ("__Internal")]
+		private static extern void _milenor_social_manager_share(ref SharingRequest request, SocialService service, IntPtr onSuccess, IntPtr onError);
+		[DllImport ("__Internal")]
+		private static extern void _milenor_social_manager_send_app_request(ref AppRequestInternal request, SocialService service, IntPtr onSuccess, IntPtr onError);
+		[DllImport ("__Internal")]
+		private static extern void _milenor_social_manager_setCallbacks(ShareSuccessHandler shareSuccessHandler, SendAppRequestSuccessHandler sendAppRequestSuccessHandler, ErrorHandler errorHandler);
+
+		private static bool _IsInitialized = false;
+
+		public static void Initialize()
+		{
+		}
+
+		public static void Share(SharingRequest request, SocialService service, MilenorSocialManager.ShareSuccessHandler onSuccess, MilenorSocialManager.ErrorHandler onError)
+		{
+		}
+
+		public static void SendAppRequest(AppRequest request, SocialService service, MilenorSocialManager.SendAppRequestSuccessHandler onSuccess, MilenorSocialManager.ErrorHandler onError)
+		{
+		}
+
+		private static void _FreeGCHandleForPtr(IntPtr ptr)
+		{
+		}
+
+		/// <summary>
+		/// Must stay static with this attribute, because native code calls it through the delegate
+		/// registered via setCallbacks.
+		/// </summary>
+		[MonoPInvokeCallback(typeof(ShareSuccessHandler))]
+		private static void onShareSuccess(string sharedPostId, SocialService service, IntPtr onSuccessPtr, IntPtr onErrorPtr)
+		{
+		}
+
+		[MonoPInvokeCallback(typeof(SendAppRequestSuccessHandler))]
+		private static void onSendAppRequestSuccess(SocialService service, IntPtr onSuccessPtr, IntPtr onErrorPtr)
+		{
+		}
+
+		[MonoPInvokeCallback(typeof(ErrorHandler))]
+		private static void onError(MilenorSocialManager.RequestError error, SocialService service, IntPtr onSuccessPtr, IntPtr onErrorPtr)
+		{
+		}
+	}
+}
