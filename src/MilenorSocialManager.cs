@@ -45,6 +45,7 @@ public class MilenorSocialManager : MonoBehaviour
 	*/
 	public static void Share(SharingRequest request, SocialService service, ShareSuccessHandler onSuccess, ErrorHandler onError)
 	{
+		Milenor.MilenorSocialManagerImpl.Share(request, service, onSuccess, onError);
 	}
 
 	//! Send an app request using currently selected target service.
@@ -56,6 +57,7 @@ public class MilenorSocialManager : MonoBehaviour
 	*/
 	public static void SendAppRequest(AppRequest request, SocialService service, SendAppRequestSuccessHandler onSuccess, ErrorHandler onError)
 	{
+		Milenor.MilenorSocialManagerImpl.SendAppRequest(request, service, onSuccess, onError);
 	}
 
 
@@ -64,5 +66,6 @@ public class MilenorSocialManager : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
+		Milenor.MilenorSocialManagerImpl.Initialize();
 	}
 }

@@ -33,6 +33,7 @@ public class MilenorSocialNetworkProfile
 		// Only a setter is declared, so the value cannot be read back through this property.
 		set
 		{
+			m_uid = value;
 		}
 	}
 
@@ -41,6 +42,7 @@ public class MilenorSocialNetworkProfile
 	{
 		set
 		{
+			m_name = value;
 		}
 	}
 
@@ -48,6 +50,7 @@ public class MilenorSocialNetworkProfile
 	{
 		set
 		{
+			m_socialNetwork = value;
 		}
 	}
 
@@ -56,6 +59,7 @@ public class MilenorSocialNetworkProfile
 	{
 		set
 		{
+			m_avatarUrl = value;
 		}
 	}
 
@@ -63,6 +67,7 @@ public class MilenorSocialNetworkProfile
 	{
 		set
 		{
+			m_description = value;
 		}
 	}
 }

@@ -1,0 +1,27 @@
+// Plays Unity's part: creates the SDK's components, sends them Awake, runs a short game script, then sends OnApplicationQuit.
+using System;
+using System.Reflection;
+
+object[] components = { new MilenorSocialManager() };
+foreach (object component in components)
+	Send(component, "Awake");
+
+SharingRequest post = new SharingRequest { title = "Level 3", message = "I made it to level 3!" };
+MilenorSocialManager.Share(post, SocialService.Facebook,
+	(postId, service) => Console.WriteLine($"shared to {service}: post {postId}"),
+	(error, service) => Console.WriteLine($"share to {service} failed: {error}"));
+
+AppRequest request = new AppRequest { userIds = new[] { "friend-1", "friend-2" }, title = "Help", message = "Send me a life" };
+MilenorSocialManager.SendAppRequest(request, SocialService.Facebook,
+	service => Console.WriteLine($"app request sent on {service}"),
+	(error, service) => Console.WriteLine($"app request on {service} failed: {error}"));
+
+foreach (object component in components)
+	Send(component, "OnApplicationQuit");
+
+static void Send(object component, string message)
+{
+	MethodInfo method = component.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic);
+	if (method != null)
+		method.Invoke(component, null);
+}
