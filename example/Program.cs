@@ -2,7 +2,7 @@
 using System;
 using System.Reflection;
 
-object[] components = { new MilenorSocialManager() };
+object[] components = { new MilenorSocialManager(), new MilenorStorage() };
 foreach (object component in components)
 	Send(component, "Awake");
 
@@ -15,6 +15,13 @@ AppRequest request = new AppRequest { userIds = new[] { "friend-1", "friend-2" }
 MilenorSocialManager.SendAppRequest(request, SocialService.Facebook,
 	service => Console.WriteLine($"app request sent on {service}"),
 	(error, service) => Console.WriteLine($"app request on {service} failed: {error}"));
+
+MilenorStorage.UserBucket.Set("save", "level=3",
+	key => Console.WriteLine($"stored {key}"),
+	(key, error, local, remote) => Console.WriteLine($"storing {key} failed: {error}"));
+MilenorStorage.UserBucket.Get("save",
+	(key, value) => Console.WriteLine($"got {key}: {value}"),
+	(key, error) => Console.WriteLine($"getting {key} failed: {error}"));
 
 foreach (object component in components)
 	Send(component, "OnApplicationQuit");

@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using UnityEngine;
+using AOT;
 
 /*! \brief SDK封装与用户和应用相关的数据存储功能。
  *
@@ -40,15 +43,124 @@ public class MilenorStorage : MonoBehaviour {
 	//! Called when there is a problem with a set operation, with the local and remote values.
 	public delegate void SetErrorHandler(string key, Error errorCode, string localValue, string remoteValue);
 
+	//! The bucket a request means, as the integer native code gets.
+	private enum BucketType {
+		Client = 0,
+		User = 1,
+		DistributionChannel = 2
+	};
+
+	/// <summary>
+	/// Native code is given these handlers once, in Awake. Each answer brings back the two IntPtr
+	/// values of its request, the GCHandles of the caller's onSuccess and onError.
+	/// </summary>
+	private delegate void NativeGetSuccessHandler(string key, string value, IntPtr onSuccessPtr, IntPtr onErrorPtr);
+	private delegate void NativeGetByAccountIdHandler(string key, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] string[] accountIds, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] string[] values, int count, IntPtr onSuccessPtr, IntPtr onErrorPtr);
+	private delegate void NativeSetSuccessHandler(string key, IntPtr onSuccessPtr, IntPtr onErrorPtr);
+	private delegate void NativeErrorHandler(string key, Error errorCode, string localValue, string remoteValue, IntPtr onSuccessPtr, IntPtr onErrorPtr);
+
+	[DllImport ("__Internal")]
+	private static extern void _milenor_storage_setCallbacks(NativeGetSuccessHandler getSuccessHandler, NativeGetByAccountIdHandler getByAccountIdHandler, NativeSetSuccessHandler setSuccessHandler, NativeErrorHandler errorHandler);
+	[DllImport ("__Internal")]
+	private static extern void _milenor_storage_releaseCallbacks();
+	[DllImport ("__Internal")]
+	private static extern void _milenor_storage_get(BucketType bucket, string key, IntPtr onSuccess, IntPtr onError);
+	[DllImport ("__Internal")]
+	private static extern void _milenor_storage_get_by_account_ids(BucketType bucket, string[] accountIds, int count, string key, IntPtr onSuccess, IntPtr onError);
+	[DllImport ("__Internal")]
+	private static extern void _milenor_storage_set(BucketType bucket, string key, string value, IntPtr onSuccess, IntPtr onError);
+
+	//! Kept here, since native code holds only the thunks, which go once their delegates are collected.
+	private static readonly NativeGetSuccessHandler _GetSuccessHandler = onGetSuccess;
+	private static readonly NativeGetByAccountIdHandler _GetByAccountIdHandler = onGetByAccountIdSuccess;
+	private static readonly NativeSetSuccessHandler _SetSuccessHandler = onSetSuccess;
+	private static readonly NativeErrorHandler _ErrorHandler = onError;
+
 	/// <summary>
 	/// Unity calls Awake and OnApplicationQuit by exact name. Renaming either stops the call.
 	/// </summary>
 	void Awake()
 	{
+		_milenor_storage_setCallbacks(_GetSuccessHandler, _GetByAccountIdHandler, _SetSuccessHandler, _ErrorHandler);
 	}
 
 	void OnApplicationQuit()
 	{
+		_milenor_storage_releaseCallbacks();
+	}
+
+	private static void _Get(BucketType bucket, string key, GetSuccessHandler onSuccess, GetErrorHandler onError)
+	{
+		_milenor_storage_get(bucket, key, _AllocGCHandlePtr(onSuccess), _AllocGCHandlePtr(onError));
+	}
+
+	private static void _Get(BucketType bucket, string[] accountIds, string key, GetByAccountIdHandler onSuccess, GetByAccountIdErrorHandler onError)
+	{
+		_milenor_storage_get_by_account_ids(bucket, accountIds, accountIds.Length, key, _AllocGCHandlePtr(onSuccess), _AllocGCHandlePtr(onError));
+	}
+
+	private static void _Set(BucketType bucket, string key, string value, SetSuccessHandler onSuccess, SetErrorHandler onError)
+	{
+		_milenor_storage_set(bucket, key, value, _AllocGCHandlePtr(onSuccess), _AllocGCHandlePtr(onError));
+	}
+
+	private static IntPtr _AllocGCHandlePtr(Delegate callback)
+	{
+		return GCHandle.ToIntPtr(GCHandle.Alloc(callback));
+	}
+
+	//! Takes back the callback behind ptr, or null where none was set, and frees its handle.
+	private static object _TakeCallback(IntPtr ptr)
+	{
+		GCHandle handle = GCHandle.FromIntPtr(ptr);
+		object callback = handle.Target;
+		handle.Free();
+		return callback;
+	}
+
+	[MonoPInvokeCallback(typeof(NativeGetSuccessHandler))]
+	private static void onGetSuccess(string key, string value, IntPtr onSuccessPtr, IntPtr onErrorPtr)
+	{
+		_TakeCallback(onErrorPtr);
+		GetSuccessHandler onSuccess = _TakeCallback(onSuccessPtr) as GetSuccessHandler;
+		if (onSuccess != null)
+			onSuccess(key, value);
+	}
+
+	[MonoPInvokeCallback(typeof(NativeGetByAccountIdHandler))]
+	private static void onGetByAccountIdSuccess(string key, string[] accountIds, string[] values, int count, IntPtr onSuccessPtr, IntPtr onErrorPtr)
+	{
+		_TakeCallback(onErrorPtr);
+		GetByAccountIdHandler onSuccess = _TakeCallback(onSuccessPtr) as GetByAccountIdHandler;
+		if (onSuccess == null)
+			return;
+		Dictionary<string, string> accountToValueDictionary = new Dictionary<string, string>();
+		for (int i = 0; i < count; i++)
+			accountToValueDictionary[accountIds[i]] = values[i];
+		onSuccess(key, accountToValueDictionary);
+	}
+
+	[MonoPInvokeCallback(typeof(NativeSetSuccessHandler))]
+	private static void onSetSuccess(string key, IntPtr onSuccessPtr, IntPtr onErrorPtr)
+	{
+		_TakeCallback(onErrorPtr);
+		SetSuccessHandler onSuccess = _TakeCallback(onSuccessPtr) as SetSuccessHandler;
+		if (onSuccess != null)
+			onSuccess(key);
+	}
+
+	//! One error handler for all requests: the type of the caller's onError tells which request failed.
+	[MonoPInvokeCallback(typeof(NativeErrorHandler))]
+	private static void onError(string key, Error errorCode, string localValue, string remoteValue, IntPtr onSuccessPtr, IntPtr onErrorPtr)
+	{
+		_TakeCallback(onSuccessPtr);
+		object onError = _TakeCallback(onErrorPtr);
+		if (onError is GetErrorHandler getError)
+			getError(key, errorCode);
+		else if (onError is GetByAccountIdErrorHandler getByAccountIdError)
+			getByAccountIdError(key, errorCode);
+		else if (onError is SetErrorHandler setError)
+			setError(key, errorCode, localValue, remoteValue);
 	}
 
 	/*! \class ClientBucket
@@ -66,6 +178,7 @@ public class MilenorStorage : MonoBehaviour {
 		*/
 		public static void Get(string key, GetSuccessHandler onSuccess, GetErrorHandler onError)
 		{
+			_Get(BucketType.Client, key, onSuccess, onError);
 		}
 
 		//! 访问存储的ClientBucket中指定的key来获得数据内容。
@@ -78,6 +191,7 @@ public class MilenorStorage : MonoBehaviour {
 		 */
 		public static void Get(string[] accountIds, string key, GetByAccountIdHandler onSuccess, GetByAccountIdErrorHandler onError)
 		{
+			_Get(BucketType.Client, accountIds, key, onSuccess, onError);
 		}
 
 		//! 使用ClientBucket下定义的key修改存储的ClientBucket内容。
@@ -89,6 +203,7 @@ public class MilenorStorage : MonoBehaviour {
 		*/
 		public static void Set(string key, string value, SetSuccessHandler onSuccess, SetErrorHandler onError)
 		{
+			_Set(BucketType.Client, key, value, onSuccess, onError);
 		}
 	}
 
@@ -108,6 +223,7 @@ public class MilenorStorage : MonoBehaviour {
 		*/
 		public static void Get(string key, GetSuccessHandler onSuccess, GetErrorHandler onError)
 		{
+			_Get(BucketType.User, key, onSuccess, onError);
 		}
 
 		//! 访问该应用服务器下用UserBucket中存储的业务参数数据value内容
@@ -120,6 +236,7 @@ public class MilenorStorage : MonoBehaviour {
 		*/
 		public static void Get(string[] accountIds, string key, GetByAccountIdHandler onSuccess, GetByAccountIdErrorHandler onError)
 		{
+			_Get(BucketType.User, accountIds, key, onSuccess, onError);
 		}
 
 		//! 修改该应用服务器用户账号下的存储的UserBucket已设置key的数据内容
@@ -131,6 +248,7 @@ public class MilenorStorage : MonoBehaviour {
 		*/
 		public static void Set(string key, string value, SetSuccessHandler onSuccess, SetErrorHandler onError)
 		{
+			_Set(BucketType.User, key, value, onSuccess, onError);
 		}
 	}
 
@@ -148,6 +266,7 @@ public class MilenorStorage : MonoBehaviour {
 		*/
 		public static void Get(string key, GetSuccessHandler onSuccess, GetErrorHandler onError)
 		{
+			_Get(BucketType.DistributionChannel, key, onSuccess, onError);
 		}
 
 		//! 访问该应用服务器下用DistributionChannelBucket中存储的业务参数数据value内容
@@ -160,6 +279,7 @@ public class MilenorStorage : MonoBehaviour {
 		*/
 		public static void Get(string[] accountIds, string key, GetByAccountIdHandler onSuccess, GetByAccountIdErrorHandler onError)
 		{
+			_Get(BucketType.DistributionChannel, accountIds, key, onSuccess, onError);
 		}
 
 		//! 修改该应用服务器用户账号下的存储的DistributionChannelBucket已设置key的数据内容
@@ -171,6 +291,7 @@ public class MilenorStorage : MonoBehaviour {
 		*/
 		public static void Set(string key, string value, SetSuccessHandler onSuccess, SetErrorHandler onError)
 		{
+			_Set(BucketType.DistributionChannel, key, value, onSuccess, onError);
 		}
 	}
 }
