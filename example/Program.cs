@@ -2,7 +2,7 @@
 using System;
 using System.Reflection;
 
-object[] components = { new MilenorSocialManager(), new MilenorStorage() };
+object[] components = { new MilenorSocialManager(), new MilenorStorage(), new MilenorPayment() };
 foreach (object component in components)
 	Send(component, "Awake");
 
@@ -22,6 +22,14 @@ MilenorStorage.UserBucket.Set("save", "level=3",
 MilenorStorage.UserBucket.Get("save",
 	(key, value) => Console.WriteLine($"got {key}: {value}"),
 	(key, error) => Console.WriteLine($"getting {key} failed: {error}"));
+
+MilenorPayment.ProcessInitializeSuccess += message => Console.WriteLine($"payment ready: {message}");
+MilenorPayment.ProcessInitializeError += (error, message) => Console.WriteLine($"payment failed to start: {error} {message}");
+MilenorPayment.ProcessPurchaseProgress += purchase => Console.WriteLine($"purchase of {purchase.productID}: {purchase.status} ({purchase.statusString})");
+MilenorPayment.InitializeLocal("[{\"productId\":\"gems\",\"name\":\"100 Gems\",\"price\":\"$0.99\"},{\"productId\":\"no_ads\",\"name\":\"No Ads\",\"price\":\"$2.99\"}]", "com.example.game");
+foreach (MilenorPayment.Product product in MilenorPayment.GetProducts(false))
+	Console.WriteLine($"product {product.productId}: {product.name} at {product.price}");
+MilenorPayment.PurchaseProduct("gems");
 
 foreach (object component in components)
 	Send(component, "OnApplicationQuit");

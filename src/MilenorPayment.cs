@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using System.Text;
 using AOT;
+using Newtonsoft.Json;
 
 /// <summary>
 /// Unity component whose static members call a native payment library linked into the iOS app
@@ -191,7 +192,7 @@ public class MilenorPayment : MonoBehaviour {
 	[DllImport ("__Internal")]
 	private static extern bool _milenor_payment_verify_reward (string ruleId, PaymentVerifySuccessHandler onSuccess, PaymentErrorHandler onError);
 
-	private static readonly int g_bufLength = 0;
+	private static readonly int g_bufLength = 65536;
 
 	//! Called when the initialization is successful. 
 	public static event Action<string> ProcessInitializeSuccess;
@@ -303,9 +304,107 @@ public class MilenorPayment : MonoBehaviour {
 	/// Unity invokes this lifecycle message by exact name, so renaming it stops it being called.
 	/// </summary>
 	void OnApplicationQuit() {
+		_milenor_payment_destroy();
 	}
 	
 	public static void RestorePurchases() {
+		_milenor_payment_restore(OnRestoreCompleteMsg, OnRestoreProgressMsg);
+	}
+
+	//! Initializes the payment with the store's catalog for bundleId.
+	public static bool Initialize(string bundleId) {
+		return _milenor_payment_initialize(OnInitSuccessfulMsg, OnInitProgressMsg, OnInitErrorMsg, bundleId);
+	}
+
+	//! Initializes the payment with the catalog given as JSON.
+	public static bool InitializeLocal(string jsonCatalog, string bundleId) {
+		return _milenor_payment_initialize_local(OnInitSuccessfulMsg, OnInitProgressMsg, OnInitErrorMsg, jsonCatalog, bundleId);
+	}
+
+	public static bool FetchWallet() {
+		return _milenor_payment_fetch(OnFetchSuccessMsg, OnFetchErrorMsg);
+	}
+
+	public static string GetCurrentProvider() {
+		StringBuilder buf = new StringBuilder(g_bufLength);
+		_milenor_payment_get_current_provider(buf, g_bufLength);
+		return buf.ToString();
+	}
+
+	public static List<string> GetProviders() {
+		StringBuilder buf = new StringBuilder(g_bufLength);
+		_milenor_payment_get_providers(buf, g_bufLength);
+		return JsonConvert.DeserializeObject<List<string>>(buf.ToString());
+	}
+
+	public static bool SelectProvider(string provider) {
+		return _milenor_payment_select_provider(provider, OnProviderSelectedSuccessMsg);
+	}
+
+	public static bool IsSupported() {
+		return _milenor_payment_is_supported();
+	}
+
+	public static bool IsEnabled() {
+		return _milenor_payment_is_enabled();
+	}
+
+	public static bool IsInitialized() {
+		return _milenor_payment_is_initialized();
+	}
+
+	public static RestoreType GetRestoreType() {
+		return (RestoreType)_milenor_payment_get_restore_type();
+	}
+
+	public static List<Product> GetProducts(bool rewards) {
+		StringBuilder buf = new StringBuilder(g_bufLength);
+		_milenor_payment_get_products(buf, g_bufLength, rewards);
+		return JsonConvert.DeserializeObject<List<Product>>(buf.ToString());
+	}
+
+	public static List<Voucher> GetVouchers() {
+		StringBuilder buf = new StringBuilder(g_bufLength);
+		_milenor_payment_get_vouchers(buf, g_bufLength);
+		return JsonConvert.DeserializeObject<List<Voucher>>(buf.ToString());
+	}
+
+	public static bool PurchaseProduct(string productId) {
+		return _milenor_payment_purchase_product(productId, OnPurchaseProgressMsg);
+	}
+
+	public static bool ConsumeVoucher(string voucherId) {
+		return _milenor_payment_consume_voucher(voucherId, onConsumeSuccessMsg, onConsumeErrorMsg);
+	}
+
+	public static bool RedeemCode(string code) {
+		return _milenor_payment_redeem_code(code, onCodeRedeemMsg);
+	}
+
+	public static bool VerifyCode(string code) {
+		return _milenor_payment_verify_code(code, OnCodeVerifySuccess, OnCodeVerifyError);
+	}
+
+	public static float PurchaseLimit() {
+		return _milenor_payment_purchase_limit();
+	}
+
+	public static bool SendGift(string productId, string targetAccountId) {
+		return _milenor_payment_send_gift(productId, targetAccountId, OnGiftSendSuccessMsg, OnGiftSendErrorMsg);
+	}
+
+	public static bool VerifyReward(string ruleId) {
+		return _milenor_payment_verify_reward(ruleId, OnRewardVerifySuccess, OnRewardVerifyError);
+	}
+
+	//! An int ptr from native code is the address of a C string; 0 is none.
+	private static string _PtrToString(int ptr) {
+		return Marshal.PtrToStringAnsi(new IntPtr(ptr));
+	}
+
+	//! The Purchase events get the address of a C struct laid out like Purchase.
+	private static Purchase _PtrToPurchase(int ptr) {
+		return Marshal.PtrToStructure<Purchase>(new IntPtr(ptr));
 	}
 		
 	/// <summary>
@@ -314,10 +413,12 @@ public class MilenorPayment : MonoBehaviour {
 	/// </summary>
 	[MonoPInvokeCallback(typeof(PaymentSuccessHandler))]
 	public static void OnInitSuccessfulMsg(int ptr) {
+		ProcessInitializeSuccess?.Invoke(_PtrToString(ptr));
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentProgressHandler))]
 	public static void OnInitProgressMsg(int ptr) {
+		ProcessInitializeProgress?.Invoke(_PtrToPurchase(ptr));
 	}
 
 	/// <summary>
@@ -326,38 +427,47 @@ public class MilenorPayment : MonoBehaviour {
 	/// </summary>
 	[MonoPInvokeCallback(typeof(PaymentErrorHandler))]
 	public static void OnInitErrorMsg(int error, int ptr) {
+		ProcessInitializeError?.Invoke(error, _PtrToString(ptr));
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentSuccessHandler))]
 	public static void OnProviderSelectedSuccessMsg(int ptr) {
+		ProcessSelectProviderSuccess?.Invoke(_PtrToString(ptr));
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentProgressHandler))]
 	public static void OnRestoreProgressMsg(int ptr) {
+		ProcessRestorePurchaseProgress?.Invoke(_PtrToPurchase(ptr));
 	}
 	
 	[MonoPInvokeCallback(typeof(PaymentCompleteHandler))]
 	public static void OnRestoreCompleteMsg(bool result) {
+		ProcessRestorePurchaseCompletion?.Invoke(result);
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentSuccessHandler))]
 	public static void OnFetchSuccessMsg(int ptr) {
+		ProcessFetchWalletSuccess?.Invoke(_PtrToString(ptr));
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentErrorHandler))]
 	public static void OnFetchErrorMsg(int error, int ptr) {
+		ProcessFetchWalletError?.Invoke(error, _PtrToString(ptr));
 	}
 	
 	[MonoPInvokeCallback(typeof(PaymentProgressHandler))]
 	public static void OnPurchaseProgressMsg(int ptr) {
+		ProcessPurchaseProgress?.Invoke(_PtrToPurchase(ptr));
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentSuccessHandler))]
 	public static void onConsumeSuccessMsg(int ptr) {
+		ProcessConsumeVoucherSuccess?.Invoke(_PtrToString(ptr));
 	}
 	
 	[MonoPInvokeCallback(typeof(PaymentErrorHandler))]
 	public static void onConsumeErrorMsg(int error, int ptr) {
+		ProcessConsumeVoucherError?.Invoke(error, _PtrToString(ptr));
 	}
 
 	/// <summary>
@@ -367,22 +477,27 @@ public class MilenorPayment : MonoBehaviour {
 	[MonoPInvokeCallback(typeof(PaymentCodeRedeemHandler))]
 	public static void onCodeRedeemMsg(int response, int code, int voucher)
 	{
+		ProcessRedeemCode?.Invoke((CodeStatus)response, _PtrToString(code), _PtrToString(voucher));
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentSuccessHandler))]
 	public static void OnGiftSendSuccessMsg(int ptr) {
+		ProcessSendGiftSuccess?.Invoke(_PtrToString(ptr));
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentErrorHandler))]
 	public static void OnGiftSendErrorMsg(int error, int ptr) {
+		ProcessSendGiftError?.Invoke((RewardStatus)error, _PtrToString(ptr));
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentSuccessHandler))]
 	public static void OnCodeVerifySuccess(int ptr) {
+		ProcessCodeVerificationSuccess?.Invoke(_PtrToString(ptr));
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentErrorHandler))]
 	public static void OnCodeVerifyError(int error, int ptr) {
+		ProcessCodeVerificationError?.Invoke((CodeStatus)error, _PtrToString(ptr));
 	}
 
 	/// <summary>
@@ -390,9 +505,11 @@ public class MilenorPayment : MonoBehaviour {
 	/// </summary>
 	[MonoPInvokeCallback(typeof(PaymentVerifySuccessHandler))]
 	public static void OnRewardVerifySuccess(int ptr, int timeout) {
+		ProcessRewardVerificationSuccess?.Invoke(_PtrToString(ptr), timeout);
 	}
 
 	[MonoPInvokeCallback(typeof(PaymentErrorHandler))]
 	public static void OnRewardVerifyError(int error, int ptr) {
+		ProcessRewardVerificationError?.Invoke((RewardStatus)error, _PtrToString(ptr));
 	}
 }
