@@ -98,10 +98,16 @@ static void write_vouchers(char *buf, int length)
 		snprintf(buf + n, length - n, "]");
 }
 
+static void report_kept_purchases(SuccessHandler progress)
+{
+	struct item *p;
+	for (p = g_purchases; p; p = p->next)
+		progress(low_purchase(PURCHASE_RESTORED, p->id, p->productId, "restored"));
+}
+
 static int initialize(SuccessHandler success, SuccessHandler progress, ErrorHandler error, const char *jsonCatalog, const char *bundleId)
 {
 	char message[256];
-	struct item *p;
 	if (!bundleId || !*bundleId) {
 		error(ERROR_NULL_PARAMETER, low_string("bundleId is null or empty"));
 		return 0;
@@ -109,8 +115,7 @@ static int initialize(SuccessHandler success, SuccessHandler progress, ErrorHand
 	free(g_catalog);
 	g_catalog = strdup(jsonCatalog ? jsonCatalog : "[]");
 	g_initialized = 1;
-	for (p = g_purchases; p; p = p->next)
-		progress(low_purchase(PURCHASE_RESTORED, p->id, p->productId, "restored"));
+	report_kept_purchases(progress);
 	snprintf(message, sizeof message, "%s initialized with provider %s", bundleId, PROVIDER);
 	success(low_string(message));
 	return 1;
@@ -135,11 +140,9 @@ void _milenor_payment_destroy(void)
 
 int _milenor_payment_restore(CompleteHandler complete, SuccessHandler progress)
 {
-	struct item *p;
 	if (!g_initialized)
 		return 0;
-	for (p = g_purchases; p; p = p->next)
-		progress(low_purchase(PURCHASE_RESTORED, p->id, p->productId, "restored"));
+	report_kept_purchases(progress);
 	complete(1);
 	return 1;
 }
