@@ -62,7 +62,7 @@ public class MilenorPayment : MonoBehaviour {
 	public delegate void PaymentSuccessHandler(int ptr);
 	public delegate void PaymentProgressHandler(int ptr);
 	public delegate void PaymentCompleteHandler(bool result);
-	public delegate void PaymentErrorHandler(int status, int error);
+	public delegate void PaymentErrorHandler(int error, int ptr);
 	public delegate void PaymentCodeRedeemHandler(int response, int code, int voucher);
 	public delegate void PaymentVerifySuccessHandler(int ptr, int timeout);
 
@@ -421,10 +421,6 @@ public class MilenorPayment : MonoBehaviour {
 		ProcessInitializeProgress?.Invoke(_PtrToPurchase(ptr));
 	}
 
-	/// <summary>
-	/// Binds by position to PaymentErrorHandler(status, error): the first int arrives as error and
-	/// the second as ptr.
-	/// </summary>
 	[MonoPInvokeCallback(typeof(PaymentErrorHandler))]
 	public static void OnInitErrorMsg(int error, int ptr) {
 		ProcessInitializeError?.Invoke(error, _PtrToString(ptr));

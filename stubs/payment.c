@@ -11,7 +11,7 @@
 
 typedef void (*SuccessHandler)(int ptr); /* also the progress handler */
 typedef void (*CompleteHandler)(int result);
-typedef void (*ErrorHandler)(int status, int error);
+typedef void (*ErrorHandler)(int error, int ptr);
 typedef void (*CodeRedeemHandler)(int response, int code, int voucher);
 typedef void (*VerifySuccessHandler)(int ptr, int timeout);
 
